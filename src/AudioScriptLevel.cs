@@ -1,0 +1,93 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+/// <summary>
+/// Keeps the music and sound button sprites in step with the saved preferences when the level
+/// loads.
+/// </summary>
+public class AudioScriptLevel : MonoBehaviour
+{
+    public Sprite toggleOn;
+    public Sprite toggleOff;
+
+    // Use this for initialization
+    void Start()
+    {
+        Image btnSoundImage;
+
+        GameObject myMusic = GameObject.Find("btn_music");
+        btnSoundImage = myMusic.GetComponent<Image>();
+        // GetInt returns 0 for a missing key, so an unset preference shows the off sprite.
+        if (PlayerPrefs.GetInt("musicOn") == 1)
+        {
+            btnSoundImage.sprite = toggleOn;
+
+        }
+        else
+        {
+            btnSoundImage.sprite = toggleOff;
+            
+        }
+        myMusic = GameObject.Find("btn_sound");
+        btnSoundImage = myMusic.GetComponent<Image>();
+        if (PlayerPrefs.GetInt("soundOn") == 1)
+        {
+            btnSoundImage.sprite = toggleOn;
+
+        }
+        else
+        {
+            btnSoundImage.sprite = toggleOff;
+           
+        }
+    }
+    /// <summary>
+    /// Needs an object tagged "music_tag" with an AudioSource. The track, the button sprite and the
+    /// saved flag are switched together so they stay in step.
+    /// </summary>
+    public void stateChangeMusicOnLevel()
+    {
+        GameObject myMusic = GameObject.FindWithTag("music_tag");
+        AudioSource audio = myMusic.GetComponent<AudioSource>();
+        GameObject tempMyMusic = GameObject.Find("btn_music");
+        Image btnMusicImg = tempMyMusic.GetComponent<Image>();
+
+        if (PlayerPrefs.GetInt("musicOn") == 1)
+        {
+            audio.Stop();
+            btnMusicImg.sprite = toggleOff;
+            PlayerPrefs.SetInt("musicOn", 0);
+        }
+        else
+        {
+            audio.Play();
+            btnMusicImg.sprite = toggleOn;
+            PlayerPrefs.SetInt("musicOn", 1);
+        }
+
+
+    }
+    /// <summary>
+    /// Only the saved flag and the button sprite change here. No audio is started or stopped.
+    /// </summary>
+    public void stateChangeSoundOnLevel()
+    {
+        Image btnSoundImg;
+        GameObject tempMySound = GameObject.Find("btn_sound");
+        btnSoundImg = tempMySound.GetComponent<Image>();
+
+        if (PlayerPrefs.GetInt("soundOn") == 1)
+        {
+            btnSoundImg.sprite = toggleOff;
+            PlayerPrefs.SetInt("soundOn", 0);
+        }
+        else
+        {
+            btnSoundImg.sprite = toggleOn;
+            PlayerPrefs.SetInt("soundOn", 1);
+        }
+
+
+    }
+}
