@@ -81,9 +81,6 @@ public static class Program {
 				if (parameters.Length == 1 && parameters[0].ParameterType == typeof(GameObject)) {
 					value = ObjectNamed(arg);
 				}
-				else if (parameters.Length == 1 && parameters[0].ParameterType == typeof(int)) {
-					value = int.Parse(arg);
-				}
 				info.Invoke(component, parameters.Length == 0 ? null : new[] { value });
 				return;
 			}

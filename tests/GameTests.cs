@@ -216,6 +216,7 @@ public class GameTests {
 		Click("GameManager", "PanelAddStack", "PanelPause");
 		var number = FallingNumbers()[0];
 		float y = number.transform.position.y;
+		float offset = Named("Background").GetComponent<Renderer>().material.mainTextureOffset.x;
 		int falling = FallingNumbers().Length;
 		Input.horizontal = 1;
 		Engine.Run(3);
@@ -223,6 +224,7 @@ public class GameTests {
 		Assert.Equal(y, number.transform.position.y);
 		Assert.Equal(falling, FallingNumbers().Length);
 		Assert.Equal(0, Named("Player").transform.position.x);
+		Assert.Equal(offset, Named("Background").GetComponent<Renderer>().material.mainTextureOffset.x);
 
 		Escape();
 		Assert.False(Named("PanelPause").activeSelf);
