@@ -57,14 +57,15 @@ namespace UnityEngine {
 			if (SceneManager.pending != null) {
 				Load();
 			}
-			foreach (var behaviour in Behaviours()) {
+			var behaviours = Behaviours();
+			foreach (var behaviour in behaviours) {
 				if (!behaviour.started && behaviour.gameObject.activeInHierarchy) {
 					behaviour.started = true;
 					Send(behaviour, "Start");
 				}
 			}
 			Touch();
-			foreach (var behaviour in Behaviours()) {
+			foreach (var behaviour in behaviours) {
 				if (behaviour.started && behaviour.gameObject.activeInHierarchy) {
 					Send(behaviour, "Update");
 				}
