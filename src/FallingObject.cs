@@ -78,8 +78,8 @@ public class FallingObject : MonoBehaviour {
         // While paused, the object neither moves nor deactivates below the screen.
         if (!pause)
         {
-            gameObject.transform.Translate(Vector2.down * speedFalling * Time.fixedDeltaTime, Space.World);
-            gameObject.transform.Rotate(Vector3.forward, speedSpinning * Time.fixedDeltaTime);
+            gameObject.transform.Translate(Vector2.down * speedFalling * Time.deltaTime, Space.World);
+            gameObject.transform.Rotate(Vector3.forward, speedSpinning * Time.deltaTime);
 
             //화면 밖으로 벗어난 놈 SetActive false시킴
             if (transform.position.y < -6f)

@@ -99,8 +99,10 @@ public class GMMainMenu : MonoBehaviour {
 		if (backStack.Count > 2) {
 			backStack[backStack.Count - 2].SetActive(false);
 		}
-
-		isStackShowMode = false;
+		else {
+			// Only the panel right above the menu decides whether the menu is shown again.
+			isStackShowMode = false;
+		}
 	}
 
 	public void PanelAddStackAndHide(GameObject panel) {

@@ -118,6 +118,11 @@ public class GameTests {
 		Escape();
 		Assert.True(!Named("PanelPlay").activeSelf && Named("PanelMenu").activeSelf);
 		Assert.False(Application.hasQuit);
+		Click("Menu", "PanelAddStackAndHide", "PanelPlay");
+		Click("Menu", "PanelAddStack", "PanelScores");
+		Escape();
+		Escape();
+		Assert.True(Named("PanelMenu").activeSelf);
 		Escape();
 		Assert.True(Application.hasQuit);
 	}
