@@ -243,10 +243,10 @@ public class GMMainGame : MonoBehaviour {
 			var fallingObj = fallingObject.GetComponent<FallingObject>();
 			fallingObj.SetRangeOfSpeedFalling(rangeForRandom.MinRangef, rangeForRandom.MaxRangef);
 
-			var mRenderer = fallingObject.transform.FindChild("Text").GetComponent<TextMesh>();
+			var textMesh = fallingObject.transform.FindChild("Text").GetComponent<TextMesh>();
 			// One value is picked from the five candidates. Candidate 0 is always the right answer
 			// and the others may repeat it, so the chance of a correct drop is at least 1 in 5.
-			mRenderer.text = randomFallingAnswer[UnityEngine.Random.Range(0, randomFallingAnswer.Count)].ToString();
+			textMesh.text = randomFallingAnswer[UnityEngine.Random.Range(0, randomFallingAnswer.Count)].ToString();
 
 			rangeForRandom = GetRangeOfSpawningAnswer();
 			yield return new WaitForSeconds(UnityEngine.Random.Range(rangeForRandom.MinRangef, rangeForRandom.MaxRangef));
@@ -406,8 +406,8 @@ public class GMMainGame : MonoBehaviour {
 		var text = GameObject.Find("currScores").GetComponent<Text>();
 		text.text = currScore.ToString();
 
-		var text1 = GameObject.Find("currToAddScores").GetComponent<Text>();
-		text1.text = "+" + getCurrentToAddScore();
+		var textToAdd = GameObject.Find("currToAddScores").GetComponent<Text>();
+		textToAdd.text = "+" + getCurrentToAddScore();
 	}
 
 	private void setupCurrentLife() {
@@ -433,40 +433,40 @@ public class GMMainGame : MonoBehaviour {
 	/// 61-80 gives 150, and above 80 gives 200. A stage of 0 or less gives 0.
 	/// </summary>
 	private int getCurrentToAddScore() {
-		var currTolAddScore = 0;
+		var currToAddScore = 0;
 
 		if (currStage > 0 && currStage < 6) {
-			currTolAddScore = 5;
+			currToAddScore = 5;
 		}
 		else if (currStage > 5 && currStage < 11) {
-			currTolAddScore = 10;
+			currToAddScore = 10;
 		}
 		else if (currStage > 10 && currStage < 16) {
-			currTolAddScore = 20;
+			currToAddScore = 20;
 		}
 		else if (currStage > 15 && currStage < 21) {
-			currTolAddScore = 30;
+			currToAddScore = 30;
 		}
 		else if (currStage > 20 && currStage < 31) {
-			currTolAddScore = 50;
+			currToAddScore = 50;
 		}
 		else if (currStage > 30 && currStage < 41) {
-			currTolAddScore = 75;
+			currToAddScore = 75;
 		}
 		else if (currStage > 40 && currStage < 51) {
-			currTolAddScore = 100;
+			currToAddScore = 100;
 		}
 		else if (currStage > 50 && currStage < 61) {
-			currTolAddScore = 125;
+			currToAddScore = 125;
 		}
 		else if (currStage > 60 && currStage < 81) {
-			currTolAddScore = 150;
+			currToAddScore = 150;
 		}
 		else if (currStage > 80) {
-			currTolAddScore = 200;
+			currToAddScore = 200;
 		}
 
-		return currTolAddScore;
+		return currToAddScore;
 	}
 
 	/// <summary>
@@ -555,7 +555,7 @@ public class GMMainGame : MonoBehaviour {
 		var answer = 0;
 		var firstNum = 0;
 		var secondNum = 0;
-		OperandOperatorModel operators = null;
+		OperandOperatorModel operation = null;
 
 		bool isExist = true;
 		while (isExist) {
@@ -600,24 +600,24 @@ public class GMMainGame : MonoBehaviour {
 			operands.Add(firstNum);
 			operands.Add(secondNum);
 
-			List<string> operators1 = new List<string>();
-			operators1.Add(currType);
+			List<string> operators = new List<string>();
+			operators.Add(currType);
 
-			operators = new OperandOperatorModel(operands, operators1);
+			operation = new OperandOperatorModel(operands, operators);
 			
 			if (currType == GameStateManager.Instance.ADDITION) {
-				isExist = checkIfOperationExist(operators, byTypeOperations[0]);
+				isExist = checkIfOperationExist(operation, byTypeOperations[0]);
 			}
 			else if (currType == GameStateManager.Instance.SUBTRACTION) {
-				isExist = checkIfOperationExist(operators, byTypeOperations[1]);
+				isExist = checkIfOperationExist(operation, byTypeOperations[1]);
 			}
 		}
 
 		if (currType == GameStateManager.Instance.ADDITION) {
-			byTypeOperations[0].Add(operators);
+			byTypeOperations[0].Add(operation);
 		}
 		else if (currType == GameStateManager.Instance.SUBTRACTION) {
-			byTypeOperations[1].Add(operators);
+			byTypeOperations[1].Add(operation);
 		}
 	}
 
@@ -625,7 +625,7 @@ public class GMMainGame : MonoBehaviour {
 		var answer = 0;
 		var firstNum = 0;
 		var secondNum = 0;
-		OperandOperatorModel operators = null;
+		OperandOperatorModel operation = null;
 
 		bool isExist = true;
 		while (isExist) {
@@ -643,14 +643,14 @@ public class GMMainGame : MonoBehaviour {
 			operands.Add(firstNum);
 			operands.Add(secondNum);
 
-			List<string> operators1 = new List<string>();
-			operators1.Add(currType);
+			List<string> operators = new List<string>();
+			operators.Add(currType);
 
-			operators = new OperandOperatorModel(operands, operators1);
-			isExist = checkIfOperationExist(operators, byTypeOperations[2]);
+			operation = new OperandOperatorModel(operands, operators);
+			isExist = checkIfOperationExist(operation, byTypeOperations[2]);
 		}
 
-		byTypeOperations[2].Add(operators);
+		byTypeOperations[2].Add(operation);
 	}
 
 	/// <summary>
@@ -663,7 +663,7 @@ public class GMMainGame : MonoBehaviour {
 		var answer = 0;
 		var firstNum = 0;
 		var secondNum = 0;
-		OperandOperatorModel operators = null;
+		OperandOperatorModel operation = null;
 
 		var isExist = false;
 		do {
@@ -671,8 +671,8 @@ public class GMMainGame : MonoBehaviour {
 
 			answer = generateOperand(1, maxAnswer);
 
-			var tempMaxSecondNum = ((int) (maxFirstNum / answer)) >= maxSecondNum ? 
-				maxSecondNum : ((int) (maxFirstNum / answer));
+			var tempMaxSecondNum = maxFirstNum / answer >= maxSecondNum ? 
+				maxSecondNum : maxFirstNum / answer;
 			secondNum = generateOperand(1, tempMaxSecondNum);
 
 			firstNum = answer * secondNum;
@@ -680,22 +680,21 @@ public class GMMainGame : MonoBehaviour {
 			operands.Add(firstNum);
 			operands.Add(secondNum);
 
-			List<string> operators1 = new List<string>();
-			operators1.Add(currType);
+			List<string> operators = new List<string>();
+			operators.Add(currType);
 
-			operators = new OperandOperatorModel(operands, operators1);
-			isExist = checkIfOperationExist(operators, byTypeOperations[3]);
+			operation = new OperandOperatorModel(operands, operators);
+			isExist = checkIfOperationExist(operation, byTypeOperations[3]);
 			Debug.Log(isExist);
 		} while (isExist);
 
-		byTypeOperations[3].Add(operators);
+		byTypeOperations[3].Add(operation);
 	}
 
 	private int generateOperand(int minOperand, int maxOperand) {
 		// The +1 makes maxOperand inclusive, because the int overload of Random.Range excludes its
 		// upper bound.
-		var operand = UnityEngine.Random.Range(minOperand, maxOperand + 1);
-		return operand;
+		return UnityEngine.Random.Range(minOperand, maxOperand + 1);
 	}
 
 	/// <summary>
@@ -706,8 +705,7 @@ public class GMMainGame : MonoBehaviour {
 	private bool checkIfOperationExist(OperandOperatorModel operation, List<OperandOperatorModel> operations) {
 		for (int i = 0; i < operations.Count; i++) {
 			var count = 0;
-			var operation1 = operations[i];
-			var operands1 = operation1.getOperands();
+			var operands1 = operations[i].getOperands();
 
 			for (int j = 0; j < operands1.Count; j++) {
 				if (operands1[j] == operation.getOperands()[j]) {
