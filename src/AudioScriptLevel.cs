@@ -14,23 +14,19 @@ public class AudioScriptLevel : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Image btnSoundImage;
-
-        GameObject myMusic = GameObject.Find("btn_music");
-        btnSoundImage = myMusic.GetComponent<Image>();
+        Image btnMusicImage = GameObject.Find("btn_music").GetComponent<Image>();
         // GetInt returns 0 for a missing key, so an unset preference shows the off sprite.
         if (PlayerPrefs.GetInt("musicOn") == 1)
         {
-            btnSoundImage.sprite = toggleOn;
+            btnMusicImage.sprite = toggleOn;
 
         }
         else
         {
-            btnSoundImage.sprite = toggleOff;
+            btnMusicImage.sprite = toggleOff;
             
         }
-        myMusic = GameObject.Find("btn_sound");
-        btnSoundImage = myMusic.GetComponent<Image>();
+        Image btnSoundImage = GameObject.Find("btn_sound").GetComponent<Image>();
         if (PlayerPrefs.GetInt("soundOn") == 1)
         {
             btnSoundImage.sprite = toggleOn;
@@ -48,10 +44,8 @@ public class AudioScriptLevel : MonoBehaviour
     /// </summary>
     public void stateChangeMusicOnLevel()
     {
-        GameObject myMusic = GameObject.FindWithTag("music_tag");
-        AudioSource audio = myMusic.GetComponent<AudioSource>();
-        GameObject tempMyMusic = GameObject.Find("btn_music");
-        Image btnMusicImg = tempMyMusic.GetComponent<Image>();
+        AudioSource audio = GameObject.FindWithTag("music_tag").GetComponent<AudioSource>();
+        Image btnMusicImg = GameObject.Find("btn_music").GetComponent<Image>();
 
         if (PlayerPrefs.GetInt("musicOn") == 1)
         {
@@ -73,9 +67,7 @@ public class AudioScriptLevel : MonoBehaviour
     /// </summary>
     public void stateChangeSoundOnLevel()
     {
-        Image btnSoundImg;
-        GameObject tempMySound = GameObject.Find("btn_sound");
-        btnSoundImg = tempMySound.GetComponent<Image>();
+        Image btnSoundImg = GameObject.Find("btn_sound").GetComponent<Image>();
 
         if (PlayerPrefs.GetInt("soundOn") == 1)
         {

@@ -33,7 +33,7 @@ public class BasketScript : MonoBehaviour {
     {
         // Reads only x, so a uniform scale is assumed.
         float rate = fallingTran.localScale.x;
-        float temp = rate;
+        float startScale = rate;
         while (rate > 0)
         {
             // From scale 1 this takes 13 frames, and the last step ends at -0.04.
@@ -46,6 +46,6 @@ public class BasketScript : MonoBehaviour {
         fallingTran.gameObject.SetActive(false);
         // Restores the original scale after deactivating, so the object comes back at full size
         // when reused.
-        fallingTran.localScale = new Vector3(temp, temp, temp);
+        fallingTran.localScale = new Vector3(startScale, startScale, startScale);
     }
 }

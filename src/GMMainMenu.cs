@@ -39,12 +39,10 @@ public class GMMainMenu : MonoBehaviour {
 
 	// Use this for initialization
 	private void Start () {
-		var isCreated = MusicManager.Instance.isCreated;
-		
 		// The music object is only instantiated once per run, tracked by the flag on the
 		// MusicManager singleton.
-		if (!isCreated) {
-			GameObject objMusicPrefabs = Instantiate(musicPrefabs);
+		if (!MusicManager.Instance.isCreated) {
+			Instantiate(musicPrefabs);
 			MusicManager.Instance.isCreated = true;
 
 			Debug.Log("LOL");

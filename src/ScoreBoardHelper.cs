@@ -53,13 +53,11 @@ public class ScoreBoardHelper {
 	}
 	//Returns the player names as a string array
 	public string[] GetNames(){
-		string[] names = PlayerPrefsX.GetStringArray(NAME_KEY);
-		return names;
+		return PlayerPrefsX.GetStringArray(NAME_KEY);
 	}
 	//Returns the scores as an int array
 	public int[] GetScores(){
-		int[] scores = PlayerPrefsX.GetIntArray(SCORE_KEY);
-		return scores;
+		return PlayerPrefsX.GetIntArray(SCORE_KEY);
 	}
 	//Store scores locally
 	public void PutToTopRank(string name, int score)
