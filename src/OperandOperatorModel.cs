@@ -11,7 +11,7 @@ public class OperandOperatorModel
 	List<string> operators = new List<string>();
 
 	public string ADDITION = "addition";
-	public string SUBSTRACTION = "subtraction";
+	public string SUBTRACTION = "subtraction";
 	public string MULTIPLICATION = "multiplication";
 	public string DIVISION = "division";
 	public string ADD_SUB = "add_sub";
